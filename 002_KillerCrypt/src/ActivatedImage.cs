@@ -11,7 +11,7 @@ namespace KillerCrypt
     /// Image that switches from its first texture to its second when activated, playing a pop
     /// animation over it once.
     /// </summary>
-    public class ActivatedImage : IActivateable
+    public class ActivatedImage : IActivateable, IUpdateable, IDrawnObject
     {
 
         #region Private Fields

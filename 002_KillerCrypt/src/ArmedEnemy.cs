@@ -189,7 +189,7 @@ namespace KillerCrypt
             MoveLeftAndRight(gameTime, elapsed);
 
             // If we paused, play idle animation, otherwise play Run running animation.
-            if (directionVelocity > 0 || delayTime > 0)
+            if (waitTime > 0 || delayTime > 0)
             {
                 sprite.PlayAnimation(idleAnimation);
                 return;

@@ -158,11 +158,11 @@ namespace KillerCrypt
             }
 
             // Count down the pause after reaching max distance.
-            if (waitTimer > 0)
+            if (waitTime > 0)
             {
                 // Clamped at zero so the check below fires on the one frame the pause ends.
-                waitTimer = Math.Max(0.0f, waitTimer - elapsed);
-                if (waitTimer <= 0)
+                waitTime = Math.Max(0.0f, waitTime - elapsed);
+                if (waitTime <= 0)
                 {
                     // Time to retreat.
                     isRetreating = true;
@@ -197,7 +197,7 @@ namespace KillerCrypt
                 {
                     // Starting the pause here takes the enemy out of the dropping state, and the
                     // timer then blocks a new trigger until the retreat begins.
-                    waitTimer = MaxWaitTime;
+                    waitTime = MaxWaitTime;
 
                     // Stop dropping and wait before retreating.
                     isDropping = false;
@@ -212,7 +212,7 @@ namespace KillerCrypt
                 }
             }
                 // If we've paused and we detect the player nearby, attack!
-            else if (waitTimer <= 0 && !isDropping && (Level.Player.Position.X >= position.X - Tile.Width * 2)
+            else if (waitTime <= 0 && !isDropping && (Level.Player.Position.X >= position.X - Tile.Width * 2)
                 && (Level.Player.Position.X <= position.X + Tile.Width * 2)
                 && (Level.Player.Position.Y >= position.Y + Tile.Height)
                 && (Level.Player.Position.Y <= position.Y + this.distance * Tile.Height))

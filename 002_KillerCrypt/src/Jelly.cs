@@ -105,7 +105,7 @@ namespace KillerCrypt
 
                 // While blocked, the idle animation shows so the jelly does not walk in place
                 // against a wall.
-                if (hasCollided > 0)
+                if (waitTime > 0)
                 {
                     sprite.PlayAnimation(idleAnimation);
                 }

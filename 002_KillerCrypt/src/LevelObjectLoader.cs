@@ -1015,10 +1015,10 @@ namespace KillerCrypt
 
             // Add a new tile directly above this door as an inaccessible tile so that the door
             // is not traversable.
-            level.Tiles[x, y - 1] = new Tile(null, TileCollision.Impassable, door);
+            level.Tiles[x, y - 1] = new Tile(null, TileCollision.Impassable, (IUpdateable)door);
             // Both the door's own cell and the cell above share the same door object, so the door
             // blocks two tiles of height, and whatever clears the door has to clear both cells.
-            return new Tile(null, TileCollision.Impassable, door);
+            return new Tile(null, TileCollision.Impassable, (IUpdateable)door);
         }
 
         /// <summary>

@@ -639,13 +639,13 @@ namespace KillerCrypt
                 return;
             }
 
-            // While paused, the level is still updated unless the pause menu returns
-            // ContinuePlaying; freezing the picture comes from DrawGame giving a zero GameTime.
+            // While paused, the level is not updated while the pause menu holds no choice;
+            // freezing the picture comes from DrawGame giving a zero GameTime.
             if (isPaused)
             {
                 // Check to see if choice was chosen
                 pauseOverlay.Update();
-                if (pauseOverlay.GetSelectedOption() == PauseOverlay.SelectedPauseOption.ContinuePlaying)
+                if (pauseOverlay.GetSelectedOption() == PauseOverlay.SelectedPauseOption.None)
                 {
                     return;
                 }

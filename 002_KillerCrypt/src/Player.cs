@@ -1485,7 +1485,7 @@ namespace KillerCrypt
                 // last frame, while a horizontal one finishes on the next frame with idle.
                 switch (currTeleport.TeleportType)
                 {
-                    case TeleportType.Vertical:
+                    case TeleportType.Teleport:
                         sprite.PlayAnimation(teleportInAnimation);
                         if (sprite.IsLastFrame)
                         {
@@ -1495,7 +1495,8 @@ namespace KillerCrypt
                             ResetInvulnerability();
                         }
                         break;
-                    case TeleportType.Horizontal:
+                    case TeleportType.Entrance:
+                    case TeleportType.BossDoor:
                         sprite.PlayAnimation(idleAnimation);
                         isTeleporting = false;
                         ResetInvulnerability();
@@ -1570,10 +1571,10 @@ namespace KillerCrypt
             // Tile range covered by the box. Right and bottom use Ceiling minus one so an edge
             // lying exactly on a tile border does not include the next tile: with 40-pixel tiles,
             // left 70 and right 92 give columns 1 to 2, and bottom 120 gives last row 2, not 3.
-            int leftTile = (int)Math.Floor((float)bounds.Left / Level.TileWidth);
-            int rightTile = (int)Math.Ceiling(((float)bounds.Right / Level.TileWidth)) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / Level.TileHeight);
-            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / Level.TileHeight)) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / Tile.Height)) - 1;
 
             // Reset flag to search for ground collision.
             isOnGround = false;
@@ -1692,8 +1693,8 @@ namespace KillerCrypt
                 // range and bottom row, computed before any push-out.
                 if (currUpdateablePlatform == null || currUpdateablePlatform != null && !(currUpdateablePlatform is MovingPlatform))
                 {
-                    leftTile = (int)Math.Floor((float)bounds.Left / Level.TileWidth);
-                    rightTile = (int)Math.Ceiling(((float)bounds.Right / Level.TileWidth)) - 1;
+                    leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+                    rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
 
                     for (int x = startX; xCondition ? x <= endX : x >= endX; x += step)
                     {
@@ -1980,11 +1981,12 @@ namespace KillerCrypt
             // vertical teleports play the teleport's sound.
             switch (teleport.TeleportType)
             {
-                case TeleportType.Vertical:
+                case TeleportType.Teleport:
                     sprite.PlayAnimation(teleportOutAnimation);
                     teleport.PlaySound();
                     break;
-                case TeleportType.Horizontal:
+                case TeleportType.Entrance:
+                case TeleportType.BossDoor:
                     sprite.PlayAnimation(walkInAnimation);
                     break;
             }

@@ -18,6 +18,7 @@ namespace KillerCrypt
         private Animation deadAnimation;
         private Animation idleAnimation;
 
+        private float randomFiringWaitTime;
         private float releaseFireWaitTime;
 
         private SoundEffect fireballSound;

@@ -98,7 +98,7 @@ namespace KillerCrypt
             isStompable = false;
             isImpervious = true;
 
-            this.Speed = d;
+            this.Speed = random;
 
             LoadContent(spriteSet);
 

@@ -188,7 +188,7 @@ namespace KillerCrypt
             this.MoveLeftAndRight(gameTime, elapsedTime);
 
             // Update animation
-            if (this.c > 0.0f || this.delayTime > 0.0f)
+            if (this.waitTime > 0.0f || this.delayTime > 0.0f)
             {
                 this.sprite.PlayAnimation(this.idleAnimation);
             }
@@ -211,7 +211,7 @@ namespace KillerCrypt
 
             // Aimed at the player's centre as it is at release time, not at the start of the
             // throw.
-            this.Level.Projectiles.Add(new Projectile(Level, new Vector2(c.X, c.Y), new Vector2(playerC.X, playerC.Y), true, this.MaxFallSpeed, "Sprites/Projectiles/Bone", Color.White, ProjectileType.HarmfulToPlayer));
+            this.Level.Projectiles.Add(new Projectile(Level, new Vector2(c.X, c.Y), new Vector2(playerC.X, playerC.Y), true, MaxFallSpeed, "Sprites/Projectiles/Bone", Color.White, ProjectileType.HarmfulToPlayer));
         }
         
     }

@@ -6,47 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 namespace KillerCrypt
 {
     /// <summary>
-    /// Controls the collision detection and response behavior of a tile.
-    /// </summary>
-    public enum TileCollision
-    {
-        /// <summary>
-        /// A passable tile is one which does not hinder player motion at all.
-        /// </summary>
-        Passable = 0,
-
-        /// <summary>
-        /// A platform tile is one which behaves like a passable tile except when the
-        /// player is above it. A player can jump up through a platform as well as move
-        /// past it to the left and right, but can not fall down through the top of it.
-        /// </summary>
-        Platform = 1,
-
-        /// <summary>
-        /// An impassable tile is one which does not allow the player to move through
-        /// it at all. It is completely solid.
-        /// </summary>
-        Impassable = 2,
-    }
-
-    /// <summary>
-    /// Controls what effect (if any) passing through a particular tile should have
-    /// on gameplay.
-    /// </summary>
-    public enum TileCollisionEffect
-    {
-        /// <summary>
-        /// None.
-        /// </summary>
-        None = 0,
-
-        /// <summary>
-        /// Kills the player instantaneously.
-        /// </summary>
-        KillPlayer = 1
-    }
-
-    /// <summary>
     /// Stores the appearance, collision behavior and attached objects of a tile.
     /// </summary>
     public struct Tile

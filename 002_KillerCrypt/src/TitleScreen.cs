@@ -357,12 +357,9 @@ namespace KillerCrypt
         }
         private void HandlePressStartInput()
         {
-            // Reset to false straight after, so the keyboard branch below never runs and Space
-            // never starts from this screen.
             bool playerFound = true;
 
             //game pad
-            playerFound = false;
             // PlayerIndex is stepped through its integer value; the pad that first presses Start
             // becomes the active player for every later input read.
             for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i = ((PlayerIndex)(((int)i) + 1)))

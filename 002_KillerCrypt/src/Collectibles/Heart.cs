@@ -6,7 +6,7 @@ namespace KillerCrypt.Collectibles {
   /// <summary>
   /// Restores one hit point when collected, then shows "Heart Up" in place of the heart.
   /// </summary>
-  public class Heart : BaseCollectible, IUpdateable {
+  public class Heart : BaseCollectible, KillerCrypt.IUpdateable {
     private Texture2D texture;
     private Vector2 origin;
     private SoundEffect collectedSound;

@@ -6,7 +6,7 @@ namespace KillerCrypt.Collectibles {
   /// <summary>
   /// Raises maximum hit points by one and refills current hit points to the new maximum.
   /// </summary>
-  public class HeartUp : BaseCollectible, IUpdateable {
+  public class HeartUp : BaseCollectible, KillerCrypt.IUpdateable {
     private Texture2D texture;
     private Vector2 origin;
     private SoundEffect collectedSound;

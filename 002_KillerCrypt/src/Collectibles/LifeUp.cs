@@ -6,7 +6,7 @@ namespace KillerCrypt.Collectibles {
   /// <summary>
   /// Gives the player one extra life when collected, then shows "Life Up".
   /// </summary>
-  public class LifeUp : BaseCollectible, IUpdateable {
+  public class LifeUp : BaseCollectible, KillerCrypt.IUpdateable {
     private Texture2D texture;
     private Vector2 origin;
     private SoundEffect collectedSound;

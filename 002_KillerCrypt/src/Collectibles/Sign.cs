@@ -8,7 +8,7 @@ namespace KillerCrypt.Collectibles {
   /// A sign that shows its message for 5 seconds when the player interacts with it. It can also
   /// show a D-pad hint until first used.
   /// </summary>
-  public class Sign : IInteractive, IUpdateable {
+  public class Sign : IInteractive, KillerCrypt.IUpdateable {
     private const string HintMessage = "Press UP in front of the sign.";
     private static readonly float MaxDisplayTime = 5.0f;
 
