@@ -115,7 +115,7 @@ namespace KillerCrypt
             spriteSet = "Sprites/" + spriteSet + "/" + lockTypeImg;
             openAnimation = new Animation(Level.Content.Load<Texture2D>(spriteSet + "DoorOpen"), 0.08f, false);
             closedAnimation = new Animation(Level.Content.Load<Texture2D>(spriteSet + "DoorClosed"), 1f, false);
-            openSound = Level.Content.Load<SoundEffect>("Sounds/Opendoor");
+            openSound = Level.Content.Load<SoundEffect>("Sounds/OpenDoor");
             activateSound = level.Content.Load<SoundEffect>("Sounds/EchoedChime");
             sprite.PlayAnimation(closedAnimation);
         }
