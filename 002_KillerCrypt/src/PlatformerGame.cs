@@ -743,7 +743,7 @@ namespace KillerCrypt
                 {
 
                     // P or Start toggles pause once, then allowPauseUnpause blocks further toggles
-                    // until Start is released.
+                    // until Start and P are released.
                     if (keyboardState.IsKeyDown(Keys.P) || gamepadState.IsButtonDown(Buttons.Start))
                     {
                         isPaused = !isPaused;
@@ -754,8 +754,8 @@ namespace KillerCrypt
                 }
             }
 
-            // Allow resume only after the Start button is let go
-            if (gamepadState.IsButtonUp(Buttons.Start)) allowPauseUnpause = true;
+            // Allow resume only after the Start button and P are let go
+            if (gamepadState.IsButtonUp(Buttons.Start) && keyboardState.IsKeyUp(Keys.P)) allowPauseUnpause = true;
 
 
 

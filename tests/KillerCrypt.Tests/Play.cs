@@ -22,6 +22,9 @@ namespace KillerCrypt.Tests
 
         public Play()
         {
+            // A new process starts with no save data read and the storage selector not yet asked.
+            typeof(PlatformerGame).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(PlatformerGame).GetField("GameSaveRequested", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Game = new PlatformerGame();
             Game.RunOneFrame();
         }
@@ -39,12 +42,66 @@ namespace KillerCrypt.Tests
             }
         }
 
-        public void Hold(Keys key, int frames)
+        public void Until(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; !condition(); i++)
+            {
+                if (i == maxFrames)
+                {
+                    throw new TimeoutException("The game did not get there in " + maxFrames + " frames.");
+                }
+                Game.RunOneFrame();
+            }
+        }
+
+        public void KeyDown(Keys key)
         {
             HeldKeys.Add(key);
-            Frames(frames);
+        }
+
+        public void KeyUp(Keys key)
+        {
             HeldKeys.Remove(key);
+        }
+
+        public void Hold(Keys key, int frames)
+        {
+            KeyDown(key);
+            Frames(frames);
+            KeyUp(key);
             Frames(2);
+        }
+
+        /// <summary>Holds the key until the condition holds.</summary>
+        public void HoldUntil(Keys key, Func<bool> condition, int maxFrames)
+        {
+            KeyDown(key);
+            try
+            {
+                Until(condition, maxFrames);
+            }
+            finally
+            {
+                KeyUp(key);
+            }
+        }
+
+        /// <summary>Starts New Game past the intro, as the title screen's New Game does, and waits for play.</summary>
+        public void StartNewGame()
+        {
+            Game.ChangeState(GameState.LoadingScreen);
+            Until(() => State == GameState.PlayGame, 200);
+            Frames(2);
+        }
+
+        public Level Level
+        {
+            get { return Field<Level>(Game, "currLevel"); }
+        }
+
+        public Player Player
+        {
+            get { return Field<Player>(Game, "player"); }
         }
 
         public void Press(Keys key)
