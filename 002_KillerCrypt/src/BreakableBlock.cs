@@ -9,7 +9,7 @@ namespace KillerCrypt
     /// <summary>
     /// A block that breaks when it is hit by a projectile.
     /// </summary>
-    public class BreakableBlock : IUpdateablePlatform
+    public class BreakableBlock : IUpdateablePlatform, ICollideable, IDrawnObject
     {            
         /// <summary>
         /// Stores the appearance of a cracked tile

@@ -9,7 +9,7 @@ namespace KillerCrypt
     /// <summary>
     /// A platform that the player can jump on.
     /// </summary>
-    public class BreakawayPlatform : IUpdateablePlatform, ISteppable, IResetable
+    public class BreakawayPlatform : IUpdateablePlatform, ISteppable, IResetable, IDrawnObject
     {
         // the maximum delay time that the player can be on the breakaway platform
         private const float MaxBreakAwayDelayTime = 0.5f;

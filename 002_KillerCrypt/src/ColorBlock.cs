@@ -13,7 +13,7 @@ namespace KillerCrypt
     /// Lights up when stepped on and goes back to Off MaxOnTime seconds after the last step, unless
     /// it has been locked on.
     /// </summary>
-    public class ColorBlock : IUpdateablePlatform, IDrawnObject
+    public class ColorBlock : IUpdateablePlatform, IDrawnObject, ISteppable
     {
         public enum ColorBlockState
         {

@@ -1052,7 +1052,7 @@ namespace KillerCrypt
             Vector2 position = new Vector2(ptCenter.X, ptCenter.Y);
             BreakableBlock breakableBlock = new BreakableBlock(level, x, y, position, blockFileName);
             level.DynamicTiles.Add(breakableBlock);
-            return new Tile(null, TileCollision.Impassable, breakableBlock);
+            return new Tile(null, TileCollision.Impassable, (IUpdateable)breakableBlock);
         }
 
         /// <summary>

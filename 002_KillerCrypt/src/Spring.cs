@@ -9,7 +9,7 @@ namespace KillerCrypt
     /// <summary>
     /// A spring that bounces the player up when stepped on.
     /// </summary>
-    public class Spring : IUpdateablePlatform, ISteppable
+    public class Spring : IUpdateablePlatform, ISteppable, IDrawnObject
     {
         // the amount of time that we need to 'bounce' the player
         private const float PlayerBounceTime = 0.45f;

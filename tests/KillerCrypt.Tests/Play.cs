@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Xml.Serialization;
+using Microsoft.Xna.Framework;
 using KillerCrypt;
 using Microsoft.Xna.Framework.Input;
 
@@ -91,6 +93,34 @@ namespace KillerCrypt.Tests
         {
             Game.ChangeState(GameState.LoadingScreen);
             Until(() => State == GameState.PlayGame, 200);
+            Frames(2);
+        }
+
+        /// <summary>
+        /// Builds the test level Levels/{name}.csv with Levels/{name}.xml as its metadata, as
+        /// PlatformerGame.LoadLevel does, and moves the player into it.
+        /// </summary>
+        public Level LoadTestLevel(string name)
+        {
+            StartNewGame();
+            LevelMetaData metaData;
+            using (Stream file = File.OpenRead(Path.Combine("Levels", name + ".xml")))
+            {
+                metaData = (LevelMetaData)new XmlSerializer(typeof(LevelMetaData)).Deserialize(file);
+            }
+            Level level = new Level(Game.Services, "Test", "Crypt", Path.Combine("Levels", name + ".csv"), metaData,
+                Game.LevelContent, Field<GraphicsDeviceManager>(Game, "graphics"), Player);
+            Field<Dictionary<string, Level>>(Game, "currLevelSet")[metaData.LevelIdentifier] = level;
+            Level.ChangeToLevel(metaData.LevelIdentifier);
+            Frames(2);
+            Player.Reset(level.Start);
+            return level;
+        }
+
+        /// <summary>Puts the player on the floor of the given cell.</summary>
+        public void PlaceOn(int x, int y)
+        {
+            Player.Position = Level.GetBounds(x, y).GetBottomCenter();
             Frames(2);
         }
 
