@@ -16,6 +16,7 @@ namespace KillerCrypt.Tests
             {
                 Level level = play.LoadTestLevel("Everything");
                 Assert.Same(level, play.Level);
+                Assert.All(level.DynamicTiles, tile => Assert.True(tile is IDrawnObject || tile is IInteractive, tile.GetType().Name));
                 play.Frames(30);
             }
         }

@@ -97,24 +97,29 @@ namespace KillerCrypt.Tests
         }
 
         /// <summary>
-        /// Builds the test level Levels/{name}.csv with Levels/{name}.xml as its metadata, as
-        /// PlatformerGame.LoadLevel does, and moves the player into it.
+        /// Builds the test levels Levels/{name}.csv with Levels/{name}.xml as their metadata, as
+        /// PlatformerGame.LoadLevel does, and moves the player into the first.
         /// </summary>
-        public Level LoadTestLevel(string name)
+        public Level LoadTestLevel(params string[] names)
         {
             StartNewGame();
-            LevelMetaData metaData;
-            using (Stream file = File.OpenRead(Path.Combine("Levels", name + ".xml")))
+            Level first = null;
+            foreach (string name in names)
             {
-                metaData = (LevelMetaData)new XmlSerializer(typeof(LevelMetaData)).Deserialize(file);
+                LevelMetaData metaData;
+                using (Stream file = File.OpenRead(Path.Combine("Levels", name + ".xml")))
+                {
+                    metaData = (LevelMetaData)new XmlSerializer(typeof(LevelMetaData)).Deserialize(file);
+                }
+                Level level = new Level(Game.Services, "Test", "Crypt", Path.Combine("Levels", name + ".csv"), metaData,
+                    Game.LevelContent, Field<GraphicsDeviceManager>(Game, "graphics"), Player);
+                Field<Dictionary<string, Level>>(Game, "currLevelSet")[metaData.LevelIdentifier] = level;
+                first = first ?? level;
             }
-            Level level = new Level(Game.Services, "Test", "Crypt", Path.Combine("Levels", name + ".csv"), metaData,
-                Game.LevelContent, Field<GraphicsDeviceManager>(Game, "graphics"), Player);
-            Field<Dictionary<string, Level>>(Game, "currLevelSet")[metaData.LevelIdentifier] = level;
-            Level.ChangeToLevel(metaData.LevelIdentifier);
+            Level.ChangeToLevel(first.LevelIdentifier);
             Frames(2);
-            Player.Reset(level.Start);
-            return level;
+            Player.Reset(first.Start);
+            return first;
         }
 
         /// <summary>Puts the player on the floor of the given cell.</summary>
