@@ -8,7 +8,7 @@ namespace KillerCrypt
     /// <summary>
     /// Creates a base enemy that is expected to be inherited by other enemies.
     /// </summary>
-    public abstract class BaseEnemy : IEnemy
+    public abstract class BaseEnemy : IEnemy, ISteppable
     {
         protected const float GravityAcceleration = 2500.0f;
         protected const float MaxFallSpeed = 600.0f;

@@ -44,13 +44,13 @@ namespace KillerCrypt.Tests
             }
         }
 
-        public void Until(Func<bool> condition, int maxFrames)
+        public void Until(Func<bool> condition, int maxFrames, string what = "")
         {
             for (int i = 0; !condition(); i++)
             {
                 if (i == maxFrames)
                 {
-                    throw new TimeoutException("The game did not get there in " + maxFrames + " frames.");
+                    throw new TimeoutException(what + ": the game did not get there in " + maxFrames + " frames.");
                 }
                 Game.RunOneFrame();
             }
