@@ -71,15 +71,14 @@ namespace KillerCrypt
         public float DeactiveTime
         {
             get { return deactiveTime; }
-            // Both this and ActiveTime overwrite waitTime, so whichever is set last decides the
-            // first wait.
+            // The trap starts inactive, so this also sets the first wait.
             set { deactiveTime = value; waitTime = value; }
         }
 
         public float ActiveTime
         {
             get { return activeTime; }
-            set { activeTime = value; waitTime = value; }
+            set { activeTime = value; }
         }
 
         private Level level;

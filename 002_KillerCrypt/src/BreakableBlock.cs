@@ -36,8 +36,7 @@ namespace KillerCrypt
         /// </summary>
         private Vector2 position;
         /// <summary>
-        /// Built from the unshifted position, while Draw centres the texture there, so the two are
-        /// offset by half the texture size.
+        /// Built from the position less the centre origin, so it covers the drawn texture.
         /// </summary>
         private Rectangle boundingRectangle;
 
@@ -80,8 +79,8 @@ namespace KillerCrypt
 
             // set bounds
             boundingRectangle = new Rectangle(
-                    (int)System.Math.Round(position.X),
-                    (int)System.Math.Round(position.Y),
+                    (int)System.Math.Round(position.X - origin.X),
+                    (int)System.Math.Round(position.Y - origin.Y),
                     crackedTexture.Width,
                     crackedTexture.Height);
         }
@@ -103,7 +102,7 @@ namespace KillerCrypt
         public void OnCollision(Projectile projectile)
         {
             // Hits after the break keep counting down past zero, so the equality check below is
-            // true only once.
+            // true only once and Draw treats any count at or below zero as broken.
             numHitsToBreak--;
             if (numHitsToBreak == 0) {
                 // Once the tile is passable the level no longer treats it as solid; the block also
@@ -119,8 +118,8 @@ namespace KillerCrypt
         
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            // Draws only while the count is exactly zero-free; a block below zero still draws.
-            if (numHitsToBreak == 0) { return; }
+            // Draws only while hits are still needed to break it.
+            if (numHitsToBreak <= 0) { return; }
             spriteBatch.Draw(crackedTexture, Position, null, Color.White, 0.0f, origin, 1.0f, SpriteEffects.None, 0.0f);
         }
 

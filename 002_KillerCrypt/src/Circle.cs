@@ -50,9 +50,9 @@ namespace KillerCrypt
             Vector2 direction = Center - v;
             float distanceSquared = direction.LengthSquared();
 
-            // Strict less-than means touching only at the edge is not a hit; a zero distance also
-            // returns false, so a centre inside the rectangle does not count.
-            return ((distanceSquared > 0) && (distanceSquared < (Radius * Radius)));
+            // Strict less-than means touching only at the edge is not a hit; a centre inside the
+            // rectangle gives a zero distance and counts.
+            return (distanceSquared < (Radius * Radius));
         }
     }
 }

@@ -63,8 +63,8 @@ namespace KillerCrypt
         {
             get
             {
-                int left = (int)Math.Round(Position.X);
-                int top = (int)Math.Round(Position.Y);
+                int left = (int)Math.Round(Position.X - origin.X);
+                int top = (int)Math.Round(Position.Y - origin.Y);
 
                 return new Rectangle(left, top, localBounds.Width, localBounds.Height);
             }
@@ -88,8 +88,8 @@ namespace KillerCrypt
         {
             onTexture = Level.Content.Load<Texture2D>("Tiles/ColorBlockOn");
             offTexture = Level.Content.Load<Texture2D>("Tiles/ColorBlockOff");
-            // Draw uses this centre origin, so the sprite is drawn centred on Position while
-            // BoundingRectangle takes Position as its top-left corner.
+            // Draw and BoundingRectangle use this centre origin, so the block is centred on
+            // Position.
             origin = new Vector2(onTexture.Width / 2.0f, onTexture.Height / 2.0f);
 
             colorChangeSound = Level.Content.Load<SoundEffect>("Sounds/SoftDing");

@@ -155,7 +155,7 @@ namespace KillerCrypt {
       // Called before drawing so the hit-flash tint in color applies to this frame.
       FlashRed(gameTime);
 
-      sprite.Draw(gameTime, spriteBatch, this.basePosition,
+      sprite.Draw(gameTime, spriteBatch, this.position,
         MathHelper.ToRadians(this.currentRotation), SpriteEffects.None, origin, this.color);
 
       // The socket is drawn after the eye so it covers the rotating pupil.

@@ -335,7 +335,7 @@ namespace KillerCrypt
         {
             FlashRed(gameTime);
 
-            if (!Level.Player.IsAlive || Level.ReachedExit || waitTime > 0)
+            if (!isDead && (!Level.Player.IsAlive || Level.ReachedExit || waitTime > 0))
             { 
                 sprite.PlayAnimation(floatAnimation);
             }

@@ -13,8 +13,7 @@ namespace KillerCrypt
     {
 
         /// <summary>
-        /// Draw reads this field; the IncludeVerticalScrolling property is never assigned and stays
-        /// false.
+        /// Draw reads this field; the IncludeVerticalScrolling property reports the same value.
         /// </summary>
         private bool includeVerticalScrolling;
 
@@ -32,6 +31,7 @@ namespace KillerCrypt
         {
             Texture = content.Load<Texture2D>(imagePath);
             this.includeVerticalScrolling = includeVerticalScrolling;
+            IncludeVerticalScrolling = includeVerticalScrolling;
             ScrollRate = scrollRate;
         }
 

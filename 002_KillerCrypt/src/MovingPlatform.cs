@@ -348,8 +348,8 @@ namespace KillerCrypt
             if (this.movementDirectionType == MovementDirectionType.Horizontal)
             {
                 // CurrVelocity is the movement for this frame in pixels, not pixels per second.
-                // For example, 128 × 1/60 is about 2.13 pixels. Riders add it straight to their
-                // own position.
+                // For example, 128 × 1/60 is about 2.13 pixels, which the rounding below makes 2.
+                // Riders add it straight to their own position.
                 this.currVelocity = new Vector2((int)this.direction * this.MoveSpeed * elapsed, 0.0f); // only move on X axis
             }
             else
@@ -380,8 +380,9 @@ namespace KillerCrypt
             }
 
             // Rounding to whole pixels keeps the exact-equality test for reaching home usable. Any
-            // fraction of a pixel left from the step is dropped.
+            // fraction of a pixel left from the step is dropped, from the riders' step as well.
             position = new Vector2((float)Math.Round(this.Position.X), (float)Math.Round(this.Position.Y));
+            this.currVelocity = this.position - oldPosition;
         }
 
         /// <summary>

@@ -288,12 +288,12 @@ namespace KillerCrypt
                 // Wait for the WaitHandle to become signaled.
                 saveresult.AsyncWaitHandle.WaitOne();
 
-                StorageContainer container = device.EndOpenContainer(saveresult);
+                using StorageContainer container = device.EndOpenContainer(saveresult);
 
                 string filename = saveFileName;
 
                 // Open a file
-                Stream file = container.OpenFile(filename, FileMode.Create);
+                using Stream file = container.OpenFile(filename, FileMode.Create);
 
                 // Convert the object to XML data and put it in the stream
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
@@ -332,7 +332,7 @@ namespace KillerCrypt
 
                 // Wait for the WaitHandle to become signaled.
                 result.AsyncWaitHandle.WaitOne();
-                StorageContainer container = device.EndOpenContainer(result);
+                using StorageContainer container = device.EndOpenContainer(result);
 
                 string filename = saveFileName;
 
@@ -344,7 +344,7 @@ namespace KillerCrypt
                 }
 
                 // Open the file
-                Stream file = container.OpenFile(filename, FileMode.Open, FileAccess.Read);
+                using Stream file = container.OpenFile(filename, FileMode.Open, FileAccess.Read);
 
                 // Convert the XML data back into an object
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
@@ -1070,7 +1070,7 @@ namespace KillerCrypt
 
 
             // The title will display for 4 seconds when a new stage starts.
-            if (!String.IsNullOrEmpty(currStageName) && currDrawStageNameTime.Seconds > 0)
+            if (!String.IsNullOrEmpty(currStageName) && currDrawStageNameTime > TimeSpan.Zero)
             {
                 // Keep on counting down till counter reaches 0.
                 currDrawStageNameTime = currDrawStageNameTime.Subtract(gameTime.ElapsedGameTime);

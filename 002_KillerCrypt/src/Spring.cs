@@ -50,7 +50,7 @@ namespace KillerCrypt
         /// </summary>
         private Vector2 position;
         /// <summary>
-        /// Full texture size; the rectangle is not shifted by the origin.
+        /// Full texture size; BoundingRectangle shifts it by the origin.
         /// </summary>
         private Rectangle localBounds;
 
@@ -75,12 +75,11 @@ namespace KillerCrypt
         /// </summary>
         public Rectangle BoundingRectangle
         {
-            // Unlike Draw, this does not subtract the bottom-centre origin, so box and sprite are
-            // offset by half width and full height.
+            // Like Draw, this subtracts the bottom-centre origin, so box and sprite line up.
             get
             {
-                int left = (int)System.Math.Round(Position.X);
-                int top = (int)System.Math.Round(Position.Y);
+                int left = (int)System.Math.Round(Position.X - origin.X);
+                int top = (int)System.Math.Round(Position.Y - origin.Y);
                 return new Rectangle(left, top, localBounds.Width, localBounds.Height);
             }
         }

@@ -19,7 +19,7 @@ namespace KillerCrypt
             if (destVector != Vector2.Zero)
                 destVector.Normalize();
 
-            float diffAngle = MathHelper.ToDegrees((float)Math.Acos(Vector2.Dot(fromVector, destVector)));
+            float diffAngle = MathHelper.ToDegrees((float)Math.Acos(MathHelper.Clamp(Vector2.Dot(fromVector, destVector), -1.0f, 1.0f)));
 
             if (destVector.X < fromVector.X)
             {

@@ -23,6 +23,7 @@ namespace KillerCrypt.Tests
                 play.LoadTestLevel("Mechanisms");
                 play.HoldUntil(Keys.Right, () => play.Player.ThrownWeapon != null, 60);
                 Assert.Equal(TileCollision.Impassable, play.Level.Tiles[5, 6].Collision);
+                Assert.Equal(play.Level.GetBounds(5, 6), ((BreakableBlock)play.Level.Tiles[5, 6].UpdateableObject).BoundingRectangle);
                 play.Press(Keys.C);
                 play.Until(() => play.Level.Tiles[5, 6].Collision == TileCollision.Passable, 120);
             }
@@ -38,6 +39,7 @@ namespace KillerCrypt.Tests
                 Assert.False(IsOpen(play, 10, 6));
                 play.HoldUntil(Keys.Right, () => IsOpen(play, 10, 6), 120);
                 Assert.Equal(ColorBlock.ColorBlockState.LockeOn, ((ColorBlock)play.Level.Tiles[7, 7].UpdateableObject).State);
+                Assert.Equal(play.Level.GetBounds(7, 7), ((ColorBlock)play.Level.Tiles[7, 7].UpdateableObject).BoundingRectangle);
             }
         }
 
@@ -142,9 +144,20 @@ namespace KillerCrypt.Tests
             using (Play play = new Play())
             {
                 play.LoadTestLevel("Places");
+                Chest chest = (Chest)play.Level.InteractiveObjects.Find(o => o is Chest);
                 play.PlaceOn(9, 6);
                 play.Press(Keys.Up);
-                play.Until(() => play.Player.NumOfCoins == 10, 120);
+                // The coin rises from the centre of the chest box and never sinks below it.
+                float lowest = 0;
+                play.Until(() =>
+                {
+                    if (Play.Field<bool>(chest, "isPopping"))
+                    {
+                        lowest = System.Math.Max(lowest, chest.Collectible.Position.Y);
+                    }
+                    return play.Player.NumOfCoins == 10;
+                }, 120);
+                Assert.InRange(lowest, chest.BoundingRectangle.Center.Y - Tile.Height, chest.BoundingRectangle.Center.Y);
                 play.HoldUntil(Keys.Right, () => play.Player.NumOfCoins == 15, 60);
             }
         }

@@ -75,6 +75,7 @@ namespace KillerCrypt.Tests
             using (Play play = new Play())
             {
                 play.LoadTestLevel("Ground");
+                Assert.Equal(play.Level.GetBounds(14, 8), ((Spring)play.Level.Tiles[14, 8].UpdateableObject).BoundingRectangle);
                 play.PlaceOn(14, 6);
                 play.Until(() => play.Player.Position.Y < 5 * Tile.Height, 60);
             }

@@ -234,8 +234,8 @@ namespace KillerCrypt.Collectibles
                 // With an amplitude of 150 the clamp at 300 never takes effect.
                 this.collectibleVelocityY = MathHelper.Clamp(this.collectibleVelocityY, -300.0f, 300.0f);
 
-                // Update the collectibles position
-                this.collectible.Position = this.position + new Vector2(0, this.collectibleVelocityY);
+                // Update the collectibles position, offset from the centre of the chest box
+                this.collectible.Position = new Vector2(this.position.X, BoundingRectangle.Center.Y + this.collectibleVelocityY);
                 // After the first half sine wave the offset turns positive and the item drops
                 // below centre, which ends the pop on that frame.
                 this.currCollectibleY = BoundingRectangle.Center.Y + this.collectibleVelocityY;
