@@ -13,13 +13,13 @@ namespace KillerCrypt
     {
 
         /// <summary>
-        /// Draw reads this field; the IncludeVerticalScrolling property reports the same value.
+        /// Draw reads this field, and the IncludeVerticalScrolling property reports it.
         /// </summary>
         private bool includeVerticalScrolling;
 
         public Texture2D Texture { get; private set; }
         public float ScrollRate { get; private set; }
-        public bool IncludeVerticalScrolling { get; private set; }
+        public bool IncludeVerticalScrolling { get { return includeVerticalScrolling; } }
 
         public Layer(ContentManager content, string imagePath, float scrollRate)
             : this(content, imagePath, scrollRate, false)
@@ -31,7 +31,6 @@ namespace KillerCrypt
         {
             Texture = content.Load<Texture2D>(imagePath);
             this.includeVerticalScrolling = includeVerticalScrolling;
-            IncludeVerticalScrolling = includeVerticalScrolling;
             ScrollRate = scrollRate;
         }
 

@@ -234,11 +234,11 @@ namespace KillerCrypt.Collectibles
                 // With an amplitude of 150 the clamp at 300 never takes effect.
                 this.collectibleVelocityY = MathHelper.Clamp(this.collectibleVelocityY, -300.0f, 300.0f);
 
-                // Update the collectibles position, offset from the centre of the chest box
-                this.collectible.Position = new Vector2(this.position.X, BoundingRectangle.Center.Y + this.collectibleVelocityY);
                 // After the first half sine wave the offset turns positive and the item drops
                 // below centre, which ends the pop on that frame.
                 this.currCollectibleY = BoundingRectangle.Center.Y + this.collectibleVelocityY;
+                // Update the collectibles position, offset from the centre of the chest box
+                this.collectible.Position = new Vector2(this.position.X, this.currCollectibleY);
 
                 // Has the collectible come back down below where it started, then stop the process
                 if (this.currCollectibleY > BoundingRectangle.Center.Y)
