@@ -87,7 +87,7 @@ namespace KillerCrypt
 
             popAnimation = new Animation(Level.Content.Load<Texture2D>("Sprites/LargePop"), 0.15f, false);
             // Bottom-centre origin: Position marks where the image's base meets the ground.
-            origin = new Vector2((float)firstTexture.Width / 2.0f, (float)firstTexture.Height);
+            origin = new Vector2(firstTexture.Width / 2.0f, firstTexture.Height);
         }
 
         public void Activate(IActivator activator)

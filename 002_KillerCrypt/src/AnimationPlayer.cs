@@ -223,7 +223,7 @@ namespace KillerCrypt
                 if(this.Animation.IsLooping)
                     frameIndex = (frameIndex + 1) % this.Animation.FrameCount;
                 else
-                    frameIndex = (int)MathHelper.Min(
+                    frameIndex = MathHelper.Min(
                         frameIndex + 1, 
                         this.Animation.FrameCount - 1);
             }

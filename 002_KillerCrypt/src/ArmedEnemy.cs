@@ -137,7 +137,7 @@ namespace KillerCrypt
                     {
                         weaponX = BoundingRectangle.Right + weaponTexture.Width - weaponXOffSet;
                     }
-                    weaponPosition = new Vector2((float)weaponX, (float)BoundingRectangle.Center.Y);
+                    weaponPosition = new Vector2(weaponX, BoundingRectangle.Center.Y);
 
                     if (Level.Player.BoundingRectangle.Intersects(WeaponBoundingRectangle))
                     {

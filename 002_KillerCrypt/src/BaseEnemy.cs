@@ -317,7 +317,7 @@ namespace KillerCrypt
         {
             // Gravity adds 2500 per second squared, clamped to +/-600; from rest it takes 0.24 s
             // to reach the cap.
-            fallVelocity.Y = MathHelper.Clamp(fallVelocity.Y + (float)GravityAcceleration * elapsed, -MaxFallSpeed, MaxFallSpeed);
+            fallVelocity.Y = MathHelper.Clamp(fallVelocity.Y + GravityAcceleration * elapsed, -MaxFallSpeed, MaxFallSpeed);
             position.Y += fallVelocity.Y * elapsed;
             // Collisions must resolve before rounding so the push-out depth is measured against
             // the unrounded position.
@@ -543,7 +543,7 @@ namespace KillerCrypt
         {
             // Seeding with the given value makes the result repeat for the same seed; the result
             // is in [min, max) as whole numbers, and a max below 1 makes Next throw.
-            float random = Math.Max(min, (float)(new Random(seed).Next((int)max)));
+            float random = Math.Max(min, new Random(seed).Next((int)max));
             return random;
         }
 

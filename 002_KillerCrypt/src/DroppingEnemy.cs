@@ -130,7 +130,7 @@ namespace KillerCrypt
             sprite.PlayAnimation(idleAnimation);
 
             // Calculate bounds within texture size.
-            int width = (int)(idleAnimation.FrameWidth);
+            int width = idleAnimation.FrameWidth;
             int left = (idleAnimation.FrameWidth - width) / 2;
             // The hit box keeps the full frame width and only the lower 60% of the frame height,
             // sitting on the frame bottom; with a 48 pixel frame that is 28 pixels high and 20

@@ -48,7 +48,7 @@ namespace KillerCrypt
             LoadContent(spriteSet);
 
             // The origin is the bottom centre of a frame, so the position marks the feet.
-            origin = new Vector2((float)flyAnimation.FrameWidth / 2.0f, (float)flyAnimation.FrameHeight);
+            origin = new Vector2(flyAnimation.FrameWidth / 2.0f, flyAnimation.FrameHeight);
         }
 
         #endregion

@@ -179,7 +179,7 @@ namespace KillerCrypt
             Vector2 relicSize = introFont.MeasureString(RelicText);
 
             // Draw Relic Text
-            y += ((float)introSize.Y + ((float)relicSize.Y * 2));
+            y += (introSize.Y + (relicSize.Y * 2));
             x = (float)cWidth - (int)(relicSize.X / 2f);
             position = new Vector2(x, y);
             spriteBatch.DrawString(introFont, RelicText, position, Color.LightGray);

@@ -1474,7 +1474,7 @@ namespace KillerCrypt
                         {
                             // Cell coordinates times Tile.Size give the tile's top-left corner in
                             // world pixels.
-                            var bounds = new Vector2((float)x, (float)y) * Tile.Size;
+                            var bounds = new Vector2(x, y) * Tile.Size;
                             spriteBatch.Draw(texture, bounds, Color.White);
                         }
                     }
@@ -1505,7 +1505,7 @@ namespace KillerCrypt
                         Texture2D texture = this.tiles[x, y].Texture;
                         if (texture != null)
                         {
-                            var bounds = new Vector2((float)x, (float)y) * Tile.Size;
+                            var bounds = new Vector2(x, y) * Tile.Size;
                             spriteBatch.Draw(texture, bounds, Color.White);
                         }
                     }

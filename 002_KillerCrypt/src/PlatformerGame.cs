@@ -181,8 +181,8 @@ namespace KillerCrypt
         public PlatformerGame()
         {
             graphics = new GraphicsDeviceManager(this);
-            graphics.PreferredBackBufferWidth = (int)BackBufferWidth;
-            graphics.PreferredBackBufferHeight = (int)BackBufferHeight;
+            graphics.PreferredBackBufferWidth = BackBufferWidth;
+            graphics.PreferredBackBufferHeight = BackBufferHeight;
             Content.RootDirectory = "Content";
 
             // Create the components.
@@ -1132,7 +1132,7 @@ namespace KillerCrypt
             spriteBatch.Begin();
 
             Rectangle titleSafeArea = GraphicsDevice.Viewport.TitleSafeArea;
-            Vector2 hudLocation = new Vector2((float)titleSafeArea.X, (float)titleSafeArea.Y);
+            Vector2 hudLocation = new Vector2(titleSafeArea.X, titleSafeArea.Y);
             Vector2 center = new Vector2(titleSafeArea.X + titleSafeArea.Width / 2.0f, titleSafeArea.Y + titleSafeArea.Height / 2.0f);
 
             #region Score

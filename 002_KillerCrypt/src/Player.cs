@@ -1229,7 +1229,7 @@ namespace KillerCrypt
             float xPos = 0;
 
             //This makes sure that the spear does not go overboard past the player
-            float horozontalOffset = (float)weapon.SwingAnimation.FrameWidth * 0.09f;
+            float horozontalOffset = weapon.SwingAnimation.FrameWidth * 0.09f;
 
             // The weapon sits outside the box on the facing side, pulled back by 9% of its swing
             // frame width. Facing left with box left 100, texture width 40 and swing frame width

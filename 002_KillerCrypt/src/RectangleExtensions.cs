@@ -42,7 +42,7 @@ namespace KillerCrypt
         public static Vector2 GetBottomCenter(this Rectangle rect)
         {
             // Width is divided as a float, so odd widths give a .5 centre.
-            return new Vector2(rect.X + rect.Width / 2.0f, (float)rect.Bottom);
+            return new Vector2(rect.X + rect.Width / 2.0f, rect.Bottom);
         }
 
         public static Vector2 GetCenter(this Rectangle rect)

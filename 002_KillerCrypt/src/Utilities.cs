@@ -52,7 +52,7 @@ namespace KillerCrypt
         public static float GetRandom(int seed, float min, float max)
         {
             Random rand = new Random(seed);
-            float randomNumberAbovedMin = Math.Max(min, (float)rand.Next((int)max));
+            float randomNumberAbovedMin = Math.Max(min, rand.Next((int)max));
 
             return randomNumberAbovedMin;
         }

@@ -405,8 +405,8 @@ namespace KillerCrypt
             // Bats start from the left edge of the box, a quarter height above center, since the
             // vampire faces left while firing.
             Point projectileRenderCoordinates = new Point(
-                (int)(BoundingRectangle.Center.X - BoundingRectangle.Width / 2),
-                (int)(BoundingRectangle.Center.Y - BoundingRectangle.Height / 4));
+                BoundingRectangle.Center.X - BoundingRectangle.Width / 2,
+                BoundingRectangle.Center.Y - BoundingRectangle.Height / 4);
             Point target = Level.Player.BoundingRectangle.Center;
             #endregion
 

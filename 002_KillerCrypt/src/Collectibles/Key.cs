@@ -28,7 +28,7 @@ namespace KillerCrypt.Collectibles
             // after collection.
             texture = Level.Player.Content.Load<Texture2D>("Sprites/Key");
             icon = Level.Player.Content.Load<Texture2D>("Sprites/Key");
-            origin = new Vector2((float)texture.Width / 2.0f, (float)texture.Height / 2.0f);
+            origin = new Vector2(texture.Width / 2.0f, texture.Height / 2.0f);
             collectedSound = Level.Player.Content.Load<SoundEffect>("Sounds/CoinCollected");
             LoadSparkleAnimation();
         }

@@ -37,7 +37,7 @@ namespace KillerCrypt.Collectibles.Weapons
             // player picks it up.
             texture = Level.Player.Content.Load<Texture2D>(texturePath);
             icon = Level.Player.Content.Load<Texture2D>(texturePath);
-            origin = new Vector2((float)texture.Width / 2.0f, (float)texture.Height / 2.0f);
+            origin = new Vector2(texture.Width / 2.0f, texture.Height / 2.0f);
             collectedSound = Level.Player.Content.Load<SoundEffect>("Sounds/HeartUp");
 
             // Preload the textures used when the weapon strikes.
