@@ -263,10 +263,10 @@ namespace KillerCrypt
             // Subtracting the direction here and adding it back in the checks below means the tile
             // tested is the one containing the leading edge; with a 64-pixel tile width, an edge
             // at X = 130 facing right gives tile 2 - 1 + 1 = 2.
-            int testTileX = (int)(Math.Floor((double)(testPositionX / 64.0))) - (int)direction;
+            int testTileX = (int)Math.Floor((double)testPositionX / Tile.Width) - (int)direction;
             // Position.Y is the sprite's feet, so with 48-pixel rows this is the row just below
             // the enemy; the wall check looks one row up and the ledge check looks at this row.
-            int testTileY = (int)(Math.Floor((double)(Position.Y / 48.0)));
+            int testTileY = (int)Math.Floor((double)Position.Y / Tile.Height);
 
             // While pausing, the enemy does not move; the turn happens only on the frame the pause
             // runs out, so the enemy waits at the wall or ledge before reversing.
@@ -333,10 +333,10 @@ namespace KillerCrypt
             Rectangle bounds = BoundingRectangle;
             // Ceiling minus one keeps a right edge lying exactly on a tile boundary from counting
             // the next tile; a right edge of 128 gives tile 1, not 2.
-            int leftTile = (int)Math.Floor((float)bounds.Left / 64.0f);
-            int rightTile = (int)Math.Ceiling(((float)bounds.Right / 64.0f)) - 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / 48.0f);
-            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / 48.0f)) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / Tile.Height)) - 1;
             // Ground contact is recomputed from scratch each pass, so it stays false unless a tile
             // below is touched this frame.
             isOnGround = false;

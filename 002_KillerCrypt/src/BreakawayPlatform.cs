@@ -185,7 +185,7 @@ namespace KillerCrypt
                 // Falls at 384 pixels per second until Reset.
                 float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
                 // Converts Y to a tile row on a grid 48 pixels high: y 500 gives row 10.
-                int tileIndex = (int)System.Math.Floor(Position.Y / 48.0f);
+                int tileIndex = (int)System.Math.Floor(Position.Y / Tile.Height);
 
                 // Stops moving once it is more than one row below the level's height in tiles.
                 if (tileIndex <= this.Level.HeightInTiles)

@@ -119,8 +119,8 @@ namespace KillerCrypt
                     float tileX = Position.X + localBounds.Width / 2 * (int)direction;
                     // Tile index just behind the leading edge of the hit box, in 64 by 48 tiles;
                     // direction is taken as -1 or 1.
-                    int currentX = (int)Math.Floor(tileX / 64) - (int)direction;
-                    int currentY = (int)Math.Floor(Position.Y / 48);
+                    int currentX = (int)Math.Floor(tileX / Tile.Width) - (int)direction;
+                    int currentY = (int)Math.Floor(Position.Y / Tile.Height);
                     // Stops at a wall ahead at head height or at a gap in the floor ahead, but
                     // stays in chase mode and keeps checking for the player.
                     if (this.Level.GetCollision(currentX + (int)direction, currentY - 1) == TileCollision.Impassable ||

@@ -34,7 +34,7 @@ namespace KillerCrypt
         private void AdjustMaxDistance()
         {
             // Floor tile height determines move distance.
-            int dropDistanceAdjust = 48;
+            int dropDistanceAdjust = Tile.Height;
             // With the default distance of 4 the enemy drops 4 * 48 = 192 pixels, matching four
             // tiles of Tile.Height.
             maxMoveDistance = this.distance * dropDistanceAdjust;

@@ -134,9 +134,9 @@ namespace KillerCrypt
                 // The probe is half the box width ahead and half the box height below the
                 // position, then mapped to 64 by 48 tiles.
                 float testPositionX = Position.X + (localBounds.Width / 2 * (int)direction);
-                int testTileX = (int)(Math.Floor((double)(testPositionX / 64.0))) - (int)direction;
+                int testTileX = (int)Math.Floor((double)testPositionX / Tile.Width) - (int)direction;
                 float testPositionY = Position.Y + (localBounds.Height / 2);
-                int testTileY = (int)(Math.Floor((double)(testPositionY / 48.0)));
+                int testTileY = (int)Math.Floor((double)testPositionY / Tile.Height);
 
                 // Only solid tiles turn the enemy; it ignores ledges and gravity entirely.
                 if (Level.GetCollision(testTileX + (int)direction, testTileY) ==

@@ -178,11 +178,11 @@ namespace KillerCrypt
             int moveConstant = 0;
             if (this.movementDirectionType == MovementDirectionType.Horizontal)
             {
-                moveConstant = 64;
+                moveConstant = Tile.Width;
             }
             else
             {
-                moveConstant = 48;
+                moveConstant = Tile.Height;
             }
 
             this.maxMoveDistance = this.distance * moveConstant;

@@ -189,7 +189,7 @@ namespace KillerCrypt
             Components.Add(new GamerServicesComponent(this));
 
             // See Game for more information.
-            TargetElapsedTime = TimeSpan.FromTicks(166666);
+            TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / TargetFrameRate);
         }
 
         /// <summary>

@@ -236,9 +236,9 @@ namespace KillerCrypt
 
             //Deal with the projectile going off the map:
             if (this.BoundingCircle.Center.X < 0 ||
-                this.BoundingCircle.Center.X >= this.Level.WidthInTiles * 64 ||
+                this.BoundingCircle.Center.X >= this.Level.WidthInTiles * Tile.Width ||
                 this.BoundingCircle.Center.Y < 0 ||
-                this.BoundingCircle.Center.Y >= this.Level.HeightInTiles * 48)
+                this.BoundingCircle.Center.Y >= this.Level.HeightInTiles * Tile.Height)
             {
                 // Leaving the map removes the shot without any break animation. Bounds assume
                 // tiles 64 wide and 48 high.
@@ -255,14 +255,14 @@ namespace KillerCrypt
             //Check every tile within the bounds of the projectile's 
             //bounding rectangle.
             int leftTile = (int)Math.Floor((float)(
-                this.BoundingCircle.Center.X - this.BoundingCircle.Radius) / 64);
+                this.BoundingCircle.Center.X - this.BoundingCircle.Radius) / Tile.Width);
             // Ceiling minus one keeps a box ending exactly on a tile edge out of the next tile:
             // centre 64 with radius 6.4 spans tiles 0 to 1, centre 57.6 only tile 0.
             int rightTile = (int)Math.Ceiling((float)(this.BoundingCircle.Center.X + 
-                this.BoundingCircle.Radius) / 64) - 1;
+                this.BoundingCircle.Radius) / Tile.Width) - 1;
 
-            int topTile = (int)Math.Floor((float)(this.BoundingCircle.Center.Y - this.BoundingCircle.Radius) / 48);
-            int bottomTile = (int)Math.Ceiling((float)(this.BoundingCircle.Center.Y + this.BoundingCircle.Radius) / 48) - 1;
+            int topTile = (int)Math.Floor((float)(this.BoundingCircle.Center.Y - this.BoundingCircle.Radius) / Tile.Height);
+            int bottomTile = (int)Math.Ceiling((float)(this.BoundingCircle.Center.Y + this.BoundingCircle.Radius) / Tile.Height) - 1;
 
             CollisionType collision = CollisionType.None;
             // For each potentially colliding tile... 

@@ -103,8 +103,8 @@ namespace KillerCrypt
             // The firing spot is one frame width in from the right edge, halfway down the level,
             // assuming 64-px-wide, 48-px-tall tiles; 30x20 tiles and a 64-px frame give (1856,
             // 480).
-            int playerFiringZone = (this.Level.WidthInTiles * 64) - hoverAnimation.FrameWidth;
-            int playerFiringZoneYPos = (this.Level.HeightInTiles / 2) * 48;
+            int playerFiringZone = (this.Level.WidthInTiles * Tile.Width) - hoverAnimation.FrameWidth;
+            int playerFiringZoneYPos = (this.Level.HeightInTiles / 2) * Tile.Height;
             firingPosition = new Vector2(playerFiringZone, playerFiringZoneYPos);
         }
 

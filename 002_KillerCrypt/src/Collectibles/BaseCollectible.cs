@@ -220,10 +220,10 @@ namespace KillerCrypt.Collectibles
 
             // Tiles are 64 by 48 pixels. Subtracting one from the ceiling makes an edge that lies
             // exactly on a tile boundary count only the tile before it.
-            int leftTile = (int)Math.Floor(bounds.Left / 64.0f);
-            int rightTile = (int)Math.Ceiling(bounds.Right / 64.0f) - 1;
-            int topTile = (int)Math.Floor(bounds.Top / 48.0f);
-            int bottomTile = (int)Math.Ceiling(bounds.Bottom / 48.0f) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / Tile.Width) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / Tile.Height) - 1;
 
             // Reset flag to search for ground collision.
             this.isOnGround = false;
