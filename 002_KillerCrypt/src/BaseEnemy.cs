@@ -254,7 +254,7 @@ namespace KillerCrypt
             // enemy came from above a tile.
             PreviousBottom = BoundingRectangle.Bottom;
 
-            Vector2 temp = new Vector2(position.X, position.Y);
+            Vector2 previousPosition = new Vector2(position.X, position.Y);
 
             // The probe point is the leading edge: half the collision width (rounded up) ahead of
             // the centre in the facing direction, since the direction value is used as a signed
@@ -306,7 +306,7 @@ namespace KillerCrypt
             HandleFalling(elapsed);
             // The reported velocity is the net movement of the whole frame, including falling and
             // collision push-back, not just the walk step.
-            currVelocity = position - temp;
+            currVelocity = position - previousPosition;
         }
         /// <summary>
         /// Handles the falling.
@@ -344,7 +344,7 @@ namespace KillerCrypt
             int start = leftTile;
             int end = rightTile;
             int dir = 1;
-            bool condStart = true;
+            bool scansLeftToRight = true;
             // Tiles are scanned in the direction of travel, so the first tile the enemy moves into
             // is resolved first.
             if (currVelocity.X < 0.0f)
@@ -352,12 +352,12 @@ namespace KillerCrypt
                 start = rightTile;
                 end = leftTile;
                 dir = -1;
-                condStart = false;
+                scansLeftToRight = false;
             }
 
             for (int y = topTile; y <= bottomTile; ++y)
             {
-                for (int x = start; condStart ? x <= end : x >= end; x += dir)
+                for (int x = start; scansLeftToRight ? x <= end : x >= end; x += dir)
                 {
                     TileCollision collision = Level.GetCollision(x, y, this);
                     // The effect call's result is not used; it runs for every tile overlapped,
@@ -543,8 +543,7 @@ namespace KillerCrypt
         {
             // Seeding with the given value makes the result repeat for the same seed; the result
             // is in [min, max) as whole numbers, and a max below 1 makes Next throw.
-            float random = Math.Max(min, new Random(seed).Next((int)max));
-            return random;
+            return Math.Max(min, new Random(seed).Next((int)max));
         }
 
         #region Draw

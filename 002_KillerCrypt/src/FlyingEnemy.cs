@@ -145,9 +145,9 @@ namespace KillerCrypt
                     direction = (FaceDirection)(-(int)direction);
                 }
 
-                Vector2 temp = new Vector2((int)direction * MoveSpeed * elapsed, 0.0f);
+                Vector2 movement = new Vector2((int)direction * MoveSpeed * elapsed, 0.0f);
                 // Motion is applied to an unbobbed base so the wave never accumulates drift in Y.
-                basePosition += temp;
+                basePosition += movement;
                 Position = new Vector2(basePosition.X, basePosition.Y + bounce);
             }
         }

@@ -143,8 +143,8 @@ namespace KillerCrypt
                 {
                     //calculate direction
 
-                    Point pp = Level.Player.BoundingRectangle.Center;
-                    Vector2 playerPosition = new Vector2(pp.X, pp.Y);
+                    Point playerCenter = Level.Player.BoundingRectangle.Center;
+                    Vector2 playerPosition = new Vector2(playerCenter.X, playerCenter.Y);
 
                     Vector2 direction = playerPosition - eyeballCenterPosition;
 

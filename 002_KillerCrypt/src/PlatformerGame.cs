@@ -290,10 +290,8 @@ namespace KillerCrypt
 
                 using StorageContainer container = device.EndOpenContainer(saveresult);
 
-                string filename = saveFileName;
-
                 // Open a file
-                using Stream file = container.OpenFile(filename, FileMode.Create);
+                using Stream file = container.OpenFile(saveFileName, FileMode.Create);
 
                 // Convert the object to XML data and put it in the stream
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
@@ -334,9 +332,7 @@ namespace KillerCrypt
                 result.AsyncWaitHandle.WaitOne();
                 using StorageContainer container = device.EndOpenContainer(result);
 
-                string filename = saveFileName;
-
-                if (!container.FileExists(filename))
+                if (!container.FileExists(saveFileName))
                 {
                     System.Console.WriteLine("No save found.");
                     container.Dispose();
@@ -344,7 +340,7 @@ namespace KillerCrypt
                 }
 
                 // Open the file
-                using Stream file = container.OpenFile(filename, FileMode.Open, FileAccess.Read);
+                using Stream file = container.OpenFile(saveFileName, FileMode.Open, FileAccess.Read);
 
                 // Convert the XML data back into an object
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
@@ -940,9 +936,7 @@ namespace KillerCrypt
             string levelMetaDataPath = string.Format("Stages/{0}/Level{1}", stage, level);
             LevelMetaData levelMetaData = Content.Load<LevelMetaData>(levelMetaDataPath);
 
-            string levelLayoutPath;
-
-            levelLayoutPath = string.Format("Content/Stages/{0}/{1}.csv", stage, level);
+            string levelLayoutPath = string.Format("Content/Stages/{0}/{1}.csv", stage, level);
 
             #region File Paths
 

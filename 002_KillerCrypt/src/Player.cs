@@ -1583,7 +1583,7 @@ namespace KillerCrypt
             int startX = leftTile;
             int endX = rightTile;
             int step = 1;
-            bool xCondition = true;
+            bool scansLeftToRight = true;
 
             // isOnGround is rebuilt from scratch in this pass. When moving left the columns are
             // visited from right to left, otherwise from left to right; rows always go top to
@@ -1593,12 +1593,12 @@ namespace KillerCrypt
                 startX = rightTile;
                 endX = leftTile;
                 step = -1;
-                xCondition = false;
+                scansLeftToRight = false;
             }
 
             for (int y = topTile; y <= bottomTile; ++y)
             {
-                for (int x = startX; xCondition ? x <= endX : x >= endX; x += step)
+                for (int x = startX; scansLeftToRight ? x <= endX : x >= endX; x += step)
                 {
                     TileCollision collision = Level.GetCollision(x, y, this);
                     TileCollisionEffect collisionEffect = Level.GetCollisionEffect(x, y);
@@ -1696,7 +1696,7 @@ namespace KillerCrypt
                     leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
                     rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
 
-                    for (int x = startX; xCondition ? x <= endX : x >= endX; x += step)
+                    for (int x = startX; scansLeftToRight ? x <= endX : x >= endX; x += step)
                     {
                         // Check tile below
                         Rectangle checkBounds = BoundingRectangle;

@@ -146,9 +146,9 @@ namespace KillerCrypt
 
             // IF the player is in the same direction that the thrower is moving, throw
             // Calculates the vector to the player and then uses that to calculate the angle.
-            Point c = this.BoundingRectangle.Center;
-            Point playerC = this.Level.Player.BoundingRectangle.Center;
-            Vector2 toPlayer = new Vector2(playerC.X, playerC.Y) - new Vector2(c.X, c.Y);
+            Point center = this.BoundingRectangle.Center;
+            Point playerCenter = this.Level.Player.BoundingRectangle.Center;
+            Vector2 toPlayer = new Vector2(playerCenter.X, playerCenter.Y) - new Vector2(center.X, center.Y);
 
             // Normalizing a zero vector would give NaN, so an overlapping player is left as zero.
             if (toPlayer != Vector2.Zero)
@@ -206,12 +206,12 @@ namespace KillerCrypt
 
         private void FireProjectile()
         {
-            Point c = this.BoundingRectangle.Center;
-            Point playerC = this.Level.Player.BoundingRectangle.Center;
+            Point center = this.BoundingRectangle.Center;
+            Point playerCenter = this.Level.Player.BoundingRectangle.Center;
 
             // Aimed at the player's centre as it is at release time, not at the start of the
             // throw.
-            this.Level.Projectiles.Add(new Projectile(Level, new Vector2(c.X, c.Y), new Vector2(playerC.X, playerC.Y), true, MaxFallSpeed, "Sprites/Projectiles/Bone", Color.White, ProjectileType.HarmfulToPlayer));
+            this.Level.Projectiles.Add(new Projectile(Level, new Vector2(center.X, center.Y), new Vector2(playerCenter.X, playerCenter.Y), true, MaxFallSpeed, "Sprites/Projectiles/Bone", Color.White, ProjectileType.HarmfulToPlayer));
         }
         
     }

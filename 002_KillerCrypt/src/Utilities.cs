@@ -52,9 +52,7 @@ namespace KillerCrypt
         public static float GetRandom(int seed, float min, float max)
         {
             Random rand = new Random(seed);
-            float randomNumberAbovedMin = Math.Max(min, rand.Next((int)max));
-
-            return randomNumberAbovedMin;
+            return Math.Max(min, rand.Next((int)max));
         }
     }
 }

@@ -36,8 +36,7 @@ namespace KillerCrypt
             // to objectType.
             XmlSerializer xmlSerializer = new XmlSerializer(objectType);
             StringReader textReader = new StringReader(objectXML);
-            object deserialized = xmlSerializer.Deserialize(textReader);
-            return deserialized;
+            return xmlSerializer.Deserialize(textReader);
 
 
         }

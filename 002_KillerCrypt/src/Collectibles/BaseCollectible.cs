@@ -231,7 +231,7 @@ namespace KillerCrypt.Collectibles
             int xStep = 1;
             int startX = leftTile;
             int endX = rightTile;
-            bool cond = true;
+            bool scansLeftToRight = true;
             // When moving left, tiles are scanned from right to left so the nearest wall is
             // resolved first.
             if (this.currVelocity.X < 0)
@@ -239,13 +239,13 @@ namespace KillerCrypt.Collectibles
                 startX = rightTile;
                 endX = leftTile;
                 xStep = -1;
-                cond = false;
+                scansLeftToRight = false;
             }
 
             // Collide against the collision layer and prevent moving through walls.
             for (int y = topTile; y <= bottomTile; ++y)
             {
-                for (int x = startX; cond ? x <= endX : x >= endX; x += xStep)
+                for (int x = startX; scansLeftToRight ? x <= endX : x >= endX; x += xStep)
                 {
                     // If this tile is collidable,
                     TileCollision collision = Level.GetCollision(x, y, this);
